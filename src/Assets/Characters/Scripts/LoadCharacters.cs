@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class LoadCharacters : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Destroy : MonoBehaviour {
+
+	void Start () {
+	
+	}
+
+    //Call to destroy!!!
+    public void Dest()
+    {
+        Destroy(gameObject);
+    }
+}
