@@ -104,6 +104,7 @@ public class BannerManager : MonoBehaviour {
         GameEvents.instance.AdEvent += SpawnVideo;
         GameEvents.instance.HighScoreEvent += SpawnNewRecord;
         GameEvents.instance.FreeBalloon += SpawnFreeCharacter;
+        GameEvents.instance.TryEvent += SpawnTryMe;
     }
 
     private void OnDestroy() {

@@ -119,7 +119,7 @@ public class GameEvents : MonoBehaviour
     {
         if (AskNotificationsWindow.gameObject.activeInHierarchy)
         { 
-            DataHolder.instance.SetCommand("Asknotif", "Ask");
+            DataHolder.instance.SetCommand("AskNotif", "Ask");
             AskNotificationsWindow.gameObject.SetActive(false);
         }
     }
@@ -637,7 +637,7 @@ public class GameEvents : MonoBehaviour
             PlayerPrefs.SetInt("GiftyDay", aux.Day);
             PlayerPrefs.SetInt("GiftyHour", aux.Hour);
             PlayerPrefs.SetInt("GiftyMinute", aux.Minute);
-            PlayerPrefs.SetInt("GiftySeconds", aux.Minute);
+            PlayerPrefs.SetInt("GiftySeconds", aux.Second);
             PlayerPrefs.SetInt("NotificationIndex", NotificationNumber);
 
             if (PlayerPrefs.HasKey("CanNotify"))

@@ -388,7 +388,7 @@ public class LevelManager : MonoBehaviour {
         }
         else if(offset == 2)
         {
-            if(PlayerPrefs.HasKey("GOLDEN GIFTY"))
+            if(PlayerPrefs.HasKey("996GOLDEN GIFTY"))
             {
                 _chunkType = eChunkType.Gifty;
             }

@@ -202,7 +202,7 @@ public class AudioManager : MonoBehaviour {
         return source;
     }
 
-    public AudioSource Play(AudioClip clip, float MinVolume, float MaxVolume, float MinPitch, float MaxPitch, bool Looped, GameObject caller)
+    public AudioSource Play(AudioClip clip, float MinVolume, float MaxVolume, float MinPitch, float MaxPitch, bool Looped = false, GameObject caller = null)
     {
         if (!Muted)
         {

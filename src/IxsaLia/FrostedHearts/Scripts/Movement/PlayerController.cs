@@ -103,7 +103,7 @@ public class PlayerController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameManager.instance != null && GameManager.instance._gameState == GameManager.GameState.MENU) return;
+        if (GameManager.instance != null && GameManager.instance._gameState == GameState.MainMenu) return;
 
         if (!PlayerLocked)
         {

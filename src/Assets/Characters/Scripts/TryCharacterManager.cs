@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TryCharacterManager : MonoBehaviour
+{
+    public static TryCharacterManager instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,6 @@
+//The axis a MovablePlatform moves on.
+public enum ePlatformType
+{
+    X,
+    Y
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Gifty
+{
+    //The text of the gifty notification
+    public string Message;
+}

@@ -1,0 +1,82 @@
+// Stand-in for the Heyzap ads SDK (not Heyzap's code): a fetched incentivized video is "watched" to the end on the
+// frame after Show, as the real video plays after Show returns; the listener then hears it was completed.
+using System.Collections;
+using UnityEngine;
+
+namespace Heyzap
+{
+    public static class HeyzapAds
+    {
+        public const int FLAG_NO_OPTIONS = 0;
+
+        // host-side: whether Start was called, and with which publisher id
+        public static bool IsStarted { get; private set; }
+        public static string PublisherId { get; private set; }
+
+        public static void Start(string publisherId, int flags)
+        {
+            IsStarted = true;
+            PublisherId = publisherId;
+            Debug.Log("Heyzap: started for publisher " + publisherId + " (flags " + flags + ")");
+        }
+
+        internal static void ResetState()
+        {
+            IsStarted = false;
+            PublisherId = null;
+        }
+    }
+
+    public static class HZIncentivizedAd
+    {
+        public const string DefaultTag = "default";
+
+        public delegate void AdDisplayListener(string adState, string adTag);
+
+        private static bool available;
+        private static AdDisplayListener listener;
+        private static Player player;
+
+        public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
+
+        public static void Fetch()
+        {
+            available = true;
+            Debug.Log("Heyzap: incentivized video fetched");
+        }
+
+        public static bool IsAvailable() => available;
+
+        public static void Show()
+        {
+            if (!available)
+                return;
+            available = false;
+            if (player == null)
+            {
+                GameObject go = new GameObject("HeyzapVideoPlayer");
+                player = go.AddComponent<Player>();
+                Object.DontDestroyOnLoad(go);
+            }
+            Debug.Log("Heyzap: showing incentivized video");
+            player.StartCoroutine(Play(DefaultTag));
+        }
+
+        private static IEnumerator Play(string tag)
+        {
+            yield return null;
+            Debug.Log("Heyzap: incentivized video completed (" + tag + ")");
+            listener?.Invoke("incentivized_result_complete", tag);
+        }
+
+        internal static void ResetState()
+        {
+            available = false;
+            listener = null;
+            player = null;
+        }
+
+        // Runs the video's playback (a coroutine needs a MonoBehaviour).
+        internal sealed class Player : MonoBehaviour { }
+    }
+}
