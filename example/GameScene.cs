@@ -153,6 +153,7 @@ public class GameScene
         GameObject audio = Obj("AudioManager");
         AudioManager audioManager = audio.AddComponent<AudioManager>();
         audioManager.MusicSource = audio.AddComponent<AudioSource>();
+        audioManager.MusicSource.loop = true;
         audio.AddComponent<DataHolder>();
         MusicManager music = Managers.AddComponent<MusicManager>();
         music.menuMusic = Clip("MenuMusic");
@@ -199,7 +200,7 @@ public class GameScene
             SkyObjects[i].AddComponent<SpriteRenderer>().sprite = Blank("Sky");
         }
         for (int i = 0; i < 3; i++)
-            SkyObjects[i].AddComponent<BGParallax>().ChainObject = SkyObjects[(i + 1) % 3].transform;
+            SkyObjects[i].AddComponent<BGParallax>().ChainObject = SkyObjects[(i + 2) % 3].transform;   // the sky below
 
         // UI
         Canvas = Obj("Canvas");

@@ -1686,7 +1686,7 @@ public class GameManager: MonoBehaviour {
 		
 		if (coins >= 1000)
 		{
-			coinsText.text = ((int)(coins / 1000)).ToString() + "." + ((coins / 100) % 10).ToString() + "K";
+			coinsText.text = "C" + ((int)(coins / 1000)).ToString() + "." + ((coins / 100) % 10).ToString() + "K";
 		}
 		
 		//Save

@@ -173,7 +173,8 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
+        public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
+        float vol = 1f;
         public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;

@@ -51,6 +51,7 @@ public class ButtonManger : MonoBehaviour {
         Debug.Log("ChangedMusic");
         if (!settingsMusic) {
             PlayerPrefs.SetInt("MUSIC", 0);
+            AudioManager.instance.RefreshAudioOptions();
             AudioManager.instance.PlayWithFade();
             AnalyticsManager.instance.LogEvent("Resume music");
         }

@@ -612,6 +612,7 @@ public class CharacterSelectionController : MonoBehaviour
         MusicManager._instance.PlayMenuMusic();
         _blackBFD.SetActive(false);
         _sunBFD.SetActive(false);
+        _hasBFD = false;
     }
 
     public void HideGrid()

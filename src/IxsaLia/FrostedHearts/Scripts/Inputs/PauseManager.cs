@@ -304,6 +304,7 @@ public class PauseManager : MonoBehaviour
 		{
 			AudioManager.instance.MusicMuted = true;
 			PlayerPrefs.SetInt("MUSIC", _swap);
+			AudioManager.instance.RestoreMusicVolume();
 			MusicManager.Instance.PlayGameMusic();
 		}
 		else
