@@ -150,7 +150,7 @@ public class MenuTests
         });
         GameEvents e = scene.Events;
         bool actual = check == "rate" ? e.isRateEventAvailable : check == "lottery" ? e.isLotteryAvailable
-            : check == "free" ? e.isFreeBalloonAvailable : check == "try" ? e.isTryBalloonAvailable
+            : check == "free" ? e.isFreeBalloonAvailable : check == "try" ? Names(scene.Banners._parentMG).Contains("BannerTryMe(Clone)")
             : check == "ad" ? e.isAdAvailable : scene.Game.AdUI.activeSelf;
         Assert.Equal(offered, actual);
         Assert.Empty(Engine.errors);
@@ -187,6 +187,20 @@ public class MenuTests
     }
 
     // By times played: the first 6 h, then 5, 10, 15, 30 min, 1 h, 1 h, then 6 h on.
+    [Fact]
+    public void TheNotificationQuestionPutAsideByARoundIsAskedAgainInTheNextScene()
+    {
+        GameScene scene = Play.Menu();
+        scene.Events.AskForNotification();
+        scene.Game.PreStartGame();   // the play button
+        Assert.False(scene.Events.AskNotificationsWindow.gameObject.activeSelf);
+        scene.Game.Restart();
+        Engine.Frame();
+        scene = GameScene.Build();
+        scene.Run(0.1f);
+        Assert.True(scene.Events.AskNotificationsWindow.gameObject.activeSelf);
+    }
+
     [Fact]
     public void GiftyScheduleByTimesPlayed()
     {

@@ -379,6 +379,17 @@ public class RoundTests
     }
 
     [Fact]
+    public void OwningTheGoldenGiftyMakesTheSecondHardChunkAGiftyOne()
+    {
+        GameScene scene = Play.Round(() =>
+        {
+            PlayerPrefs.SetInt("EasyMode", 0);
+            PlayerPrefs.SetInt("996GOLDEN GIFTY", 1);
+        });
+        Assert.Equal("EGH", ChunkProgression(scene, 3));
+    }
+
+    [Fact]
     public void HardModeChunksAreHardWithAnInsaneSixToNineAfterAnEasyAndAnEasyAfterItAndEveryTenth()
     {
         GameScene scene = Play.Round(() => PlayerPrefs.SetInt("EasyMode", 0));

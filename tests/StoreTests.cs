@@ -155,6 +155,21 @@ public class StoreTests
     }
 
     [Fact]
+    public void A_new_characters_big_face_shows_on_the_selection_then_the_screen_goes_on()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetInt("002BLUE", 1);
+        CharacterSelectionController sel = Selection();
+        Object.FindObjectOfType<DataHolder>().SetCommand("CMD_BFD", "002Blue");
+        Engine.Step(0.5f);
+        Assert.True(sel._sunBFD.activeSelf && sel._hasBFD);
+        Assert.Equal("002Blue", Sprite(sel.player));
+        Engine.Step(3.2f);
+        Assert.False(sel._sunBFD.activeSelf || sel._hasBFD);
+        Assert.Equal("002Blue", PlayerPrefs.GetString("PLAYER"));
+    }
+
+    [Fact]
     public void An_achievement_unlocks_once_even_in_a_later_scene()
     {
         Engine.Reset();
