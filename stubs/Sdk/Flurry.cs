@@ -44,18 +44,13 @@ namespace Analytics
     public class Flurry : MonoSingleton<Flurry>, IAnalytics
     {
         private readonly List<KeyValuePair<string, Dictionary<string, string>>> events = new List<KeyValuePair<string, Dictionary<string, string>>>();
-        private readonly HashSet<string> openTimedEvents = new HashSet<string>();
 
         // host-side: what the game logged (name and a copy of its parameters), in order
         public IReadOnlyList<KeyValuePair<string, Dictionary<string, string>>> Events => events;
-        // host-side: timed events begun and not yet ended
-        public IReadOnlyCollection<string> OpenTimedEvents => openTimedEvents;
         // host-side
         public bool SessionStarted { get; private set; }
-        // host-side
-        public LogLevel Level { get; private set; }
 
-        public void SetLogLevel(LogLevel level) => Level = level;
+        public void SetLogLevel(LogLevel level) => Debug.Log("Flurry: log level " + level);
 
         public void StartSession(string iosApiKey, string androidApiKey)
         {
@@ -65,17 +60,9 @@ namespace Analytics
 
         public void LogEvent(string eventName, Dictionary<string, string> parameters) => Record(eventName, parameters, "event");
 
-        public void BeginLogEvent(string eventName)
-        {
-            openTimedEvents.Add(eventName);
-            Record(eventName, null, "timed event begun");
-        }
+        public void BeginLogEvent(string eventName) => Record(eventName, null, "timed event begun");
 
-        public void EndLogEvent(string eventName)
-        {
-            if (openTimedEvents.Remove(eventName))
-                Debug.Log("Flurry: timed event ended: " + eventName);
-        }
+        public void EndLogEvent(string eventName) => Debug.Log("Flurry: timed event ended: " + eventName);
 
         private void Record(string eventName, Dictionary<string, string> parameters, string kind)
         {

@@ -9,28 +9,14 @@ namespace Heyzap
     {
         public const int FLAG_NO_OPTIONS = 0;
 
-        // host-side: whether Start was called, and with which publisher id
-        public static bool IsStarted { get; private set; }
-        public static string PublisherId { get; private set; }
-
         public static void Start(string publisherId, int flags)
         {
-            IsStarted = true;
-            PublisherId = publisherId;
             Debug.Log("Heyzap: started for publisher " + publisherId + " (flags " + flags + ")");
-        }
-
-        internal static void ResetState()
-        {
-            IsStarted = false;
-            PublisherId = null;
         }
     }
 
     public static class HZIncentivizedAd
     {
-        public const string DefaultTag = "default";
-
         public delegate void AdDisplayListener(string adState, string adTag);
 
         private static bool available;
@@ -59,7 +45,7 @@ namespace Heyzap
                 Object.DontDestroyOnLoad(go);
             }
             Debug.Log("Heyzap: showing incentivized video");
-            player.StartCoroutine(Play(DefaultTag));
+            player.StartCoroutine(Play("default"));
         }
 
         private static IEnumerator Play(string tag)

@@ -3,7 +3,6 @@ internal static class SdkReset
 {
     internal static void Reset()
     {
-        Heyzap.HeyzapAds.ResetState();
         Heyzap.HZIncentivizedAd.ResetState();
         Analytics.MonoSingleton<Analytics.Flurry>.ForgetInstance(); // the events and session live on that object
         GooglePlayConnection.ResetState();

@@ -353,7 +353,6 @@ namespace UnityEngine
     {
         internal bool enabledField = true;
         public bool enabled { get { return enabledField; } set { if (enabledField != value) { enabledField = value; Engine.EnabledChanged(this); } } }
-        public bool isActiveAndEnabled { get { return enabledField && gameObjectField != null && gameObjectField.activeInHierarchy; } }
     }
 
     public class Transform : Component, IEnumerable

@@ -16,9 +16,8 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         [NonSerialized] Vector2 velocityField; // runtime state: a copy starts at rest
-        [NonSerialized] bool sleeping;
 
-        public Vector2 velocity { get { return velocityField; } set { velocityField = value; sleeping = false; } }
+        public Vector2 velocity { get { return velocityField; } set { velocityField = value; } }
         [field: NonSerialized] public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
@@ -30,14 +29,10 @@ namespace UnityEngine
             float m = mass > 0f ? mass : 1f;
             velocity += mode == ForceMode2D.Impulse ? force / m : force / m * Time.fixedDeltaTime;
         }
-        public void WakeUp() { sleeping = false; }
-        public void Sleep() { sleeping = true; }
-        public bool IsSleeping() { return sleeping; }
-        public bool IsAwake() { return !sleeping; }
+        public void WakeUp() { }
 
         internal void Simulate(float dt)
         {
-            if (sleeping) return;
             if (!isKinematic)
             {
                 Vector2 v = velocityField + Physics2D.gravity * gravityScale * dt;
@@ -110,7 +105,6 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; }
         public Transform transform { get { return gameObject.transform; } }
         public ContactPoint2D[] contacts { get; }
-        public Vector2 relativeVelocity { get; set; }
     }
 
     public static class Physics2D

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float timeSinceLevelLoad { get { return (float)(now - levelLoad); } }
         public static float realtimeSinceStartup { get { return (float)realtime; } }
-        public static float unscaledTime { get { return (float)realtime; } }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
@@ -47,9 +46,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && frameHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
         public static bool GetKeyDown(string name) { return keys.Contains(name); }
-        public static bool GetKey(string name) { return keys.Contains(name); }
 
         // host-side: button 0 held or not, and the pointer's screen position; down/up are derived at the next frame start
         public static void SetMouse(bool held, Vector3 position)
@@ -195,8 +192,6 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
