@@ -223,7 +223,7 @@ public class WorldTests
         Engine.Reset();
         Animator animator = Obj("Bird").AddComponent<Animator>();
         animator.SetBool("Active", true);
-        new DisableActive().OnStateEnter(animator, new AnimatorStateInfo("Fly", 1, 0), 0);
+        new DisableActive().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
         Assert.False(animator.GetBool("Active"));
     }
 
@@ -232,7 +232,8 @@ public class WorldTests
     {
         GameScene scene = Play.Round();
         int before = scene.Game.score;
-        new AddScore().OnStateEnter(GameScene.Player.GetComponent<Animator>(), new AnimatorStateInfo("Score", 1, 0), 0);
+        Animator animator = GameScene.Player.GetComponent<Animator>();
+        new AddScore().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
         Assert.Equal(before + 1, scene.Game.score);
         Assert.Equal(before + 1 + "m", scene.Game.scoreText.text);
     }

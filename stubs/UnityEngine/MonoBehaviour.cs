@@ -94,7 +94,6 @@ namespace UnityEngine
     {
         public static float frameTime = 1f / 60f; // host-side: unscaled seconds per Frame()
         public static readonly List<string> errors = new List<string>(); // host-side: exceptions thrown by scripts
-        public static int frameCount { get { return Time.frameCount; } } // host-side
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();

@@ -198,14 +198,8 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly string state;
-        public AnimatorStateInfo(string state, float length, float normalizedTime) // host-side
-        {
-            this.state = state;
-            this.length = length;
-            this.normalizedTime = normalizedTime;
-        }
-        public float length { get; }
-        public float normalizedTime { get; }
+        internal AnimatorStateInfo(string state) { this.state = state; }
+        public float length { get { return 1f; } } // every state here lasts one second
         public bool IsName(string name) { return state != null && (name == state || name.EndsWith("." + state, StringComparison.Ordinal)); }
     }
 
@@ -213,28 +207,15 @@ namespace UnityEngine
     {
         [NonSerialized] public List<string> triggers = new List<string>(); // host-side: every trigger set, in order
         public string currentState; // host-side: the state named by the last Play
-        public float stateLength = 1f; // host-side: the length AnimatorStateInfo answers
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [NonSerialized] double stateStart;
 
         public void SetTrigger(string name) { triggers.Add(name); parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            bool restart = stateName != currentState || !float.IsNegativeInfinity(normalizedTime);
-            currentState = stateName;
-            if (restart) stateStart = Time.now - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * stateLength);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            float normalized = stateLength > 0f ? (float)((Time.now - stateStart) / stateLength) : 0f;
-            return new AnimatorStateInfo(currentState, stateLength, normalized);
-        }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { currentState = stateName; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(currentState); }
     }
 
     // Called by the host (no state machine runs here)

@@ -180,20 +180,12 @@ namespace UnityEngine
     public static class Debug
     {
         public static readonly List<string> logs = new List<string>(); // host-side: every message logged
-        public static bool echo; // host-side: also write messages to the console
         public static bool isDebugBuild { get { return false; } }
 
-        static void Write(string level, object message)
-        {
-            string text = message == null ? "Null" : message.ToString();
-            logs.Add(text);
-            if (echo) Console.WriteLine(level + text);
-        }
-
-        public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
-        public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
+        public static void Log(object message) { logs.Add(message == null ? "Null" : message.ToString()); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogError(object message) { Log("Error: " + message); }
+        public static void LogError(object message, Object context) { LogError(message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
