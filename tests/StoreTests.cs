@@ -70,7 +70,7 @@ public class StoreTests
     static string Sprite(GameObject obj) => obj.GetComponent<Image>().sprite.name;
 
     [Fact]
-    public void Selection_pages_the_grid_shows_locked_and_unlocked_characters_and_selects()
+    public void SelectionPagesTheGridShowsLockedAndUnlockedCharactersAndSelects()
     {
         Engine.Reset();
         PlayerPrefs.SetInt("002BLUE", 1);   // Blue unlocks the free characters too
@@ -107,7 +107,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void Buying_fails_unpaid_and_closes_the_panel_and_restoring_ends_the_settings_restore()
+    public void BuyingFailsUnpaidAndClosesThePanelAndRestoringEndsTheSettingsRestore()
     {
         Engine.Reset();
         CharacterSelectionController sel = Selection();
@@ -131,7 +131,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void Billing_unlocks_only_what_the_test_paid_for_or_put_in_the_store()
+    public void BillingUnlocksOnlyWhatTheTestPaidForOrPutInTheStore()
     {
         Engine.Reset();
         CharacterSelectionController sel = Selection();
@@ -155,7 +155,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void A_new_characters_big_face_shows_on_the_selection_then_the_screen_goes_on()
+    public void ANewCharactersBigFaceShowsOnTheSelectionThenTheScreenGoesOn()
     {
         Engine.Reset();
         PlayerPrefs.SetInt("002BLUE", 1);
@@ -170,7 +170,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void An_achievement_unlocks_once_even_in_a_later_scene()
+    public void AnAchievementUnlocksOnceEvenInALaterScene()
     {
         Engine.Reset();
         List<eAchievements> raised = new List<eAchievements>();
@@ -196,7 +196,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void Google_play_connects_unlocks_shows_screens_marks_friends_and_logs_out()
+    public void GooglePlayConnectsUnlocksShowsScreensMarksFriendsAndLogsOut()
     {
         GameScene scene = Play.Menu(() =>
         {
@@ -222,7 +222,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void Game_over_takes_the_picture_and_shares_the_score_with_the_skin_name()
+    public void GameOverTakesThePictureAndSharesTheScoreWithTheSkinName()
     {
         GameScene scene = Play.Round();
         Play.Climb(scene, 6);
@@ -241,7 +241,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void Sharing_from_the_selection_shares_the_character_name()
+    public void SharingFromTheSelectionSharesTheCharacterName()
     {
         Engine.Reset();
         CharacterSelectionController sel = Selection();

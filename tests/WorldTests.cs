@@ -24,7 +24,7 @@ public class WorldTests
     static Collider2D Collider(string name, string tag = null) => Obj(name, null, true, tag).AddComponent<BoxCollider2D>();
 
     [Fact]
-    public void MovablePlatform_turns_at_obstacles_but_not_at_the_player_or_a_dart()
+    public void MovablePlatformTurnsAtObstaclesButNotAtThePlayerOrADart()
     {
         Engine.Reset();
         MovablePlatform platform = null;
@@ -50,7 +50,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Dart_flies_its_way_explodes_on_a_hit_and_is_recycled_out_of_view()
+    public void DartFliesItsWayExplodesOnAHitAndIsRecycledOutOfView()
     {
         Engine.Reset();
         DartController dart = null;
@@ -78,7 +78,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void CustomScroll_moves_its_children_once_the_round_starts()
+    public void CustomScrollMovesItsChildrenOnceTheRoundStarts()
     {
         GameScene scene = Play.Menu(() => PlayerPrefs.SetInt("TutorialDisabled", 1));
         GameObject strip = Obj("Clouds");
@@ -97,7 +97,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void HorizontalScroll_moves_by_its_speed_and_recycles_itself_past_the_border()
+    public void HorizontalScrollMovesByItsSpeedAndRecyclesItselfPastTheBorder()
     {
         Engine.Reset();
         HorizontalScroll scroller = null;
@@ -114,7 +114,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void A_bird_flies_off_when_the_balloon_touches_it_counts_and_gives_ShooShoo_at_25()
+    public void ABirdFliesOffWhenTheBalloonTouchesItCountsAndGivesShooShooAt25()
     {
         Engine.Reset();
         PlayerPrefs.SetInt("Bird_Count", 24);
@@ -147,7 +147,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void BGParallax_wraps_a_sky_that_left_the_view_below_to_above_its_chain()
+    public void BGParallaxWrapsASkyThatLeftTheViewBelowToAboveItsChain()
     {
         GameScene scene = Play.Menu();
         Transform[] skies = System.Array.ConvertAll(scene.SkyObjects, s => s.transform);
@@ -158,7 +158,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void EdgeManager_moves_an_edge_that_left_the_view_below_up_by_60()
+    public void EdgeManagerMovesAnEdgeThatLeftTheViewBelowUpBy60()
     {
         Engine.Reset();
         GameObject low = null, high = null;
@@ -180,7 +180,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void CameraFX_shakes_the_camera_when_the_balloon_explodes_and_puts_it_back()
+    public void CameraFXShakesTheCameraWhenTheBalloonExplodesAndPutsItBack()
     {
         GameScene scene = Play.Round();
         Transform spikes = GameObject.Find("Spikes").transform;
@@ -195,7 +195,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Down_collider_on_a_wall_hits_bounces_and_five_quick_bounces_give_ZZZ()
+    public void DownColliderOnAWallHitsBouncesAndFiveQuickBouncesGiveZZZ()
     {
         GameScene scene = Play.Round();
         AnimationColliders down = GameScene.Player.GetComponentInChildren<AnimationColliders>();
@@ -218,7 +218,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void DisableActive_clears_Active_on_entering_the_state()
+    public void DisableActiveClearsActiveOnEnteringTheState()
     {
         Engine.Reset();
         Animator animator = Obj("Bird").AddComponent<Animator>();
@@ -228,7 +228,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void AddScore_adds_a_metre_on_entering_the_state()
+    public void AddScoreAddsAMetreOnEnteringTheState()
     {
         GameScene scene = Play.Round();
         int before = scene.Game.score;
