@@ -15,15 +15,7 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour
         get
         {
             if (_instance == null)
-            {
-                _instance = FindObjectOfType<T>();
-                if (_instance == null)
-                {
-                    GameObject go = new GameObject(typeof(T).Name);
-                    _instance = go.AddComponent<T>();
-                    DontDestroyOnLoad(go);
-                }
-            }
+                _instance = SdkSingletons.FindOrCreate<T>();
             return _instance;
         }
     }

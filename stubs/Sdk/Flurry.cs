@@ -25,15 +25,7 @@ namespace Analytics
             get
             {
                 if (instance == null)
-                {
-                    instance = FindObjectOfType<T>();
-                    if (instance == null)
-                    {
-                        GameObject go = new GameObject(typeof(T).Name);
-                        instance = go.AddComponent<T>();
-                        DontDestroyOnLoad(go);
-                    }
-                }
+                    instance = SdkSingletons.FindOrCreate<T>();
                 return instance;
             }
         }

@@ -11,15 +11,7 @@ public class UnbiasedTime : MonoBehaviour
         get
         {
             if (instance == null)
-            {
-                instance = FindObjectOfType<UnbiasedTime>();
-                if (instance == null)
-                {
-                    GameObject go = new GameObject("UnbiasedTime");
-                    instance = go.AddComponent<UnbiasedTime>();
-                    DontDestroyOnLoad(go);
-                }
-            }
+                instance = SdkSingletons.FindOrCreate<UnbiasedTime>();
             return instance;
         }
     }
