@@ -73,7 +73,7 @@ public class MenuTests
     // ---- 11 Banners and events ----
 
     [Fact]
-    public void FirstGameOverOffersTheFreeBalloonWhoseButtonsUnlockIt()
+    public void FirstGameOverOffersTheFreeBalloonAndTheBannersButtonsDoTheirWork()
     {
         GameScene scene = Play.Round();
         Play.HitSpikes(scene);
@@ -92,6 +92,10 @@ public class MenuTests
         banner.UpdateRateUs();
         Assert.True(DataHolder.instance.GetCommand("CMD_BFD") == "998Gifty" && PlayerPrefs.GetInt("Event_Rate", -1) == 0);
         Assert.Contains(Flurry.Events, e => e.Key == "Free Balloon Banner Click");
+
+        banner.TryCharacter("012Bee");   // the try-me banner's button: the next round flies the tried character
+        scene = Play.NextScene(scene);
+        Assert.Equal("012Bee", GameScene.Player._skinName);
         Assert.Empty(Engine.errors);
     }
 
@@ -194,10 +198,7 @@ public class MenuTests
         scene.Events.AskForNotification();
         scene.Game.PreStartGame();   // the play button
         Assert.False(scene.Events.AskNotificationsWindow.gameObject.activeSelf);
-        scene.Game.Restart();
-        Engine.Frame();
-        scene = GameScene.Build();
-        scene.Run(0.1f);
+        scene = Play.NextScene(scene);
         Assert.True(scene.Events.AskNotificationsWindow.gameObject.activeSelf);
     }
 

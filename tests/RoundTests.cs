@@ -5,16 +5,6 @@ using Xunit;
 
 public class RoundTests
 {
-    // Unity's reload of the scene (Restart), prefs kept: the next round's scene with its menu up.
-    static GameScene NextScene(GameScene scene)
-    {
-        scene.Game.Restart();
-        Engine.Frame();
-        GameScene next = GameScene.Build();
-        next.Run(0.6f);
-        return next;
-    }
-
     // The balloon reaches the next-level trigger of the chunk at that index (Unity's physics delivers it).
     static void ReachChunk(GameScene scene, int index)
     {
@@ -110,14 +100,18 @@ public class RoundTests
     }
 
     [Fact]
-    public void TheArrowKeysBlowTheBalloonToo()
+    public void TheArrowKeysBlowTheBalloonLikeATapOnThatHalf()
     {
         GameScene scene = Play.Round();
         Rigidbody2D body = GameScene.Player.GetComponent<Rigidbody2D>();
         Vector2 before = body.velocity;
         Input.PressKey("left");
         scene.Run(1 / 60f);
-        Assert.True(Mathf.Abs(body.velocity.x - before.x) > 0.5f && body.velocity.y > before.y);
+        Assert.True(body.velocity.x < before.x - 0.5f && body.velocity.y > before.y && GameScene.Player.facingLeft);
+        before = body.velocity;
+        Input.PressKey("right");
+        scene.Run(1 / 60f);
+        Assert.True(body.velocity.x > before.x + 0.5f && !GameScene.Player.facingLeft);
     }
 
     [Fact]
@@ -154,7 +148,7 @@ public class RoundTests
         Assert.Equal(score, board.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore);
 
         PlayerPrefs.SetInt("BestNormalScore", 10);
-        scene = NextScene(scene);
+        scene = Play.NextScene(scene);
         GameObject mark = GameObject.Find("ScoreMark(Clone)");
         Assert.Equal(20f, mark.transform.position.y, 3);
         scene.DragOverRope();
@@ -291,14 +285,14 @@ public class RoundTests
         GameScene scene = Play.Menu();
         scene.Game.SetModeHard();
         Assert.True(scene.Game.EasyMode);
-        scene = NextScene(scene);
+        scene = Play.NextScene(scene);
         Assert.False(scene.Game.EasyMode);
         Assert.False(scene.Levels.EasyMode);
         Assert.True(scene.Game.HardModeObjects[0].activeSelf);
         Assert.Same(scene.Game.hardGOBoard, scene.Game.GameOverBoard.sprite);
 
         scene.Game.SetModeNormal();
-        scene = NextScene(scene);
+        scene = Play.NextScene(scene);
         Assert.True(scene.Game.EasyMode);
         Assert.False(scene.Game.HardModeObjects[0].activeSelf);
         Assert.Empty(Engine.errors);
@@ -332,7 +326,7 @@ public class RoundTests
         Play.HitSpikes(scene);
         scene.Run(1f);
         Assert.False(scene.Game.HardModePopUp.activeSelf);
-        scene = NextScene(scene);
+        scene = Play.NextScene(scene);
         Assert.True(scene.Game.HardModePopUp.activeSelf);
         scene.DragOverRope();
         Assert.Equal(GameState.MainMenu, scene.Game._gameState);   // the pop-up holds the start
@@ -343,7 +337,7 @@ public class RoundTests
         scene.Game.score = 151;
         Play.HitSpikes(scene);
         scene.Run(1f);
-        scene = NextScene(scene);
+        scene = Play.NextScene(scene);
         Assert.False(scene.Game.HardModePopUp.activeSelf);
         Assert.Empty(Engine.errors);
     }

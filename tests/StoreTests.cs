@@ -135,13 +135,15 @@ public class StoreTests
     {
         Engine.Reset();
         CharacterSelectionController sel = Selection();
+        Object.FindObjectOfType<DataHolder>().SetCommand("CMD_BUYTRY", "003HeroD");   // the try-me banner's buy: bonus coins
         Engine.Step(0.1f);
         AndroidInAppPurchaseManager.SucceedNextPurchase();
-        sel.UpdateCurrentIndexOnGrid(3);
         sel.TryPurchaseCharacter();
         Engine.Step(0.1f);
-        Assert.True(PlayerPrefs.GetInt("003HEROD") == 1 && sel.bttSelect.activeSelf);
+        Assert.True(PlayerPrefs.GetInt("003HEROD") == 1 && sel.bttSelect.activeSelf && !sel._BuyingPanel.activeSelf);
         Assert.Equal("2 / 24", sel._textUnlucked.text);
+        Assert.Equal(200, PlayerPrefs.GetInt("Coins"));   // handled once
+        Assert.Single(Analytics.MonoSingleton<Analytics.Flurry>.Instance.Events, e => e.Key == "Purchased character");
 
         sel.UpdateCurrentIndexOnGrid(4);   // the next purchase is unpaid again
         sel.TryPurchaseCharacter();

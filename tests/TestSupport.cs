@@ -31,6 +31,16 @@ public static class Play
         return scene;
     }
 
+    // Unity's reload of the scene (Restart), prefs and kept objects kept: the next round's scene with its menu up.
+    public static GameScene NextScene(GameScene scene)
+    {
+        scene.Game.Restart();
+        Engine.Frame();
+        GameScene next = GameScene.Build();
+        next.Run(0.6f);
+        return next;
+    }
+
     // Lifts the balloon by dy in small steps, as flying up would.
     public static void Climb(GameScene scene, float dy)
     {

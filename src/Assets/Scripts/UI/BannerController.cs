@@ -65,7 +65,7 @@ public class BannerController : MonoBehaviour {
 
     public void TryCharacter(string name)
     {
-        PlayerPrefs.SetString("PLAYER", name.ToUpper());
+        PlayerPrefs.SetString("PLAYER", name);
     }
 
     public void UnluckCharacter(string name)

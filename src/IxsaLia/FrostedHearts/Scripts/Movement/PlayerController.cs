@@ -132,12 +132,12 @@ public class PlayerController : MonoBehaviour
 		if (Input.GetKeyDown("right"))
 		{
 			//Right move
-			Move(inverted);
+			Move(!inverted);
 		}
 		else if (Input.GetKeyDown("left"))
 		{
 			//Left move
-			Move(!inverted);
+			Move(inverted);
 		}
 	}
 
