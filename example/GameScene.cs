@@ -17,8 +17,9 @@ public class GameScene
     public BannerManager Banners;
     public PauseManager Pause;
     public CameraScroll Scroll;
-    public GameObject ScoreMark, AirPrefab;
+    public GameObject ScoreMark;
     public GameObject[] SkyObjects;
+    static GameObject Kept;   // the kept object of the game's first scene (gone with Engine.Reset)
     public readonly List<GameObject> ChunkPrefabs = new List<GameObject>();
     readonly HashSet<Collider2D> touching = new HashSet<Collider2D>();
 
@@ -64,11 +65,11 @@ public class GameScene
     }
 
     // The character prefabs, their FX and faces, under the Resources paths the scripts load.
-    void RegisterCharacters()
+    static void RegisterCharacters()
     {
-        AirPrefab = Prefab(Obj("Air"));
-        Sprite<Animator>(AirPrefab);
-        AirPrefab.AddComponent<AirManager>();
+        GameObject air = Prefab(Obj("Air"));
+        Sprite<Animator>(air);
+        air.AddComponent<AirManager>();
 
         foreach (string name in Characters)
         {
@@ -78,7 +79,7 @@ public class GameScene
             root.AddComponent<CircleCollider2D>().radius = 0.5f;
             PlayerController player = root.AddComponent<PlayerController>();
             player._skinName = name;
-            player._air = AirPrefab;
+            player._air = air;
             player._airOffSet = new Vector3(0.6f, -0.4f, 0);
             player.jumpForceX = 60;
             player.jumpForceY = 280;
@@ -136,10 +137,38 @@ public class GameScene
         return scene;
     }
 
-    void Wire()
+    // Unity's reload of the scene (GameManager.Restart), prefs and kept objects kept: the Game scene built again.
+    public GameScene Restart()
+    {
+        Game.Restart();
+        Engine.Frame();
+        return Build();
+    }
+
+    // What the game keeps across level loads, made once by its first scene: AudioManager's object with DataHolder,
+    // AdManager, and AndroidPlayManager with the AchievementHandler it listens to on a kept object; the Resources.
+    static void Keep()
     {
         RegisterCharacters();
+        GameObject audio = Obj("AudioManager");
+        AudioManager audioManager = audio.AddComponent<AudioManager>();
+        audioManager.MusicSource = audio.AddComponent<AudioSource>();
+        audioManager.MusicSource.loop = true;
+        audio.AddComponent<DataHolder>();
+        Kept = Obj("PlayServices");
+        Object.DontDestroyOnLoad(Kept);
+        Kept.AddComponent<AchievementHandler>();
+        AndroidPlayManager play = Kept.AddComponent<AndroidPlayManager>();
+        foreach (eAchievements achiev in System.Enum.GetValues(typeof(eAchievements)))
+            play.AchievID.Add("achiev_" + achiev);
+        play.PurchaseIdsPairs = new IdDataPair[0];
+        GooglePlayManager.LeaderboardIds.Add(play.easyleaderBoardId);
+        GooglePlayManager.LeaderboardIds.Add(play.leaderBoardId);
+        Obj("AdManager").AddComponent<AdManager>();
+    }
 
+    void Wire()
+    {
         // Main camera: scroll and shake
         Camera = Obj("Main Camera", null, true, "MainCamera");
         Camera.transform.position = new Vector3(0, 0, -10);
@@ -150,23 +179,11 @@ public class GameScene
 
         // Managers, in Unity's script order
         Managers = Obj("Managers");
-        GameObject audio = Obj("AudioManager");
-        AudioManager audioManager = audio.AddComponent<AudioManager>();
-        audioManager.MusicSource = audio.AddComponent<AudioSource>();
-        audioManager.MusicSource.loop = true;
-        audio.AddComponent<DataHolder>();
+        if (Kept == null) Keep();
         MusicManager music = Managers.AddComponent<MusicManager>();
         music.menuMusic = Clip("MenuMusic");
         music.gameMusic = Clip("GameMusic");
         Managers.AddComponent<AnalyticsManager>();
-        Managers.AddComponent<AchievementHandler>();
-        AndroidPlayManager play = Managers.AddComponent<AndroidPlayManager>();
-        foreach (eAchievements achiev in System.Enum.GetValues(typeof(eAchievements)))
-            play.AchievID.Add("achiev_" + achiev);
-        play.PurchaseIdsPairs = new IdDataPair[0];
-        GooglePlayManager.LeaderboardIds.Add(play.easyleaderBoardId);
-        GooglePlayManager.LeaderboardIds.Add(play.leaderBoardId);
-        Obj("AdManager").AddComponent<AdManager>();
         Managers.AddComponent<SkinManager>().charactersSkins = Characters;
         Managers.AddComponent<UIManager>();
         Managers.AddComponent<TryCharacterManager>();

@@ -232,9 +232,12 @@ public class MenuTests
         scene.Run(1f);
         Assert.Equal(40 + added, PlayerPrefs.GetInt("Coins"));
 
+        scene = Play.NextScene(scene);   // after a restart, the kept AdManager still pays out
         Heyzap.HZIncentivizedAd.Fetch();  // the network fills the next video
         AdManager.Instance.ShowAd();
-        scene.Run(1.2f);
+        scene.Run(0.2f);
+        Assert.True(scene.Game._thanksCoins.activeSelf);
+        scene.Run(1f);
         Assert.Equal(40 + added + 25, PlayerPrefs.GetInt("Coins"));
         Assert.Empty(Engine.errors);
     }

@@ -198,7 +198,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void GooglePlayConnectsUnlocksShowsScreensMarksFriendsAndLogsOut()
+    public void GooglePlayConnectsMarksFriendsThenAfterARestartUnlocksShowsScreensAndLogsOut()
     {
         GameScene scene = Play.Menu(() =>
         {
@@ -211,6 +211,7 @@ public class StoreTests
         Assert.Equal(new[] { "Ann@80", "Bob@150" }, FindAll("FriendMark(Clone)")
             .Select(m => m.GetComponent<FriendsMarkTrigger>()._nameText.text + "@" + m.transform.position.y).OrderBy(s => s));
 
+        scene = Play.NextScene(scene);   // still connected after a restart
         AchievementHandler.instance.CheckAchiev(eAchievements.ZZZ);
         Assert.Equal(GPAchievementState.STATE_UNLOCKED, GooglePlayManager.Instance.GetAchievement(play.AchievID[(int)eAchievements.ZZZ]).State);
         scene.Game.ShowAchievs();

@@ -31,12 +31,10 @@ public static class Play
         return scene;
     }
 
-    // Unity's reload of the scene (Restart), prefs and kept objects kept: the next round's scene with its menu up.
+    // The next round's scene (restarted) with its menu up.
     public static GameScene NextScene(GameScene scene)
     {
-        scene.Game.Restart();
-        Engine.Frame();
-        GameScene next = GameScene.Build();
+        GameScene next = scene.Restart();
         next.Run(0.6f);
         return next;
     }
