@@ -268,6 +268,11 @@ public class MenuTests
         scene.Run(0.1f);
         Assert.False(loop.isPlaying);  // back to the pool with its caller gone
 
+        AudioSource pitched = audio.Play(clip, 1f, 1f, 1.2f, 1.3f);
+        Assert.InRange(pitched.pitch, 1.2f, 1.3f);
+        scene.Run(0.2f);
+        Assert.Equal(1f, pitched.pitch);  // back in the pool at the normal pitch
+
         PlayerPrefs.SetInt("FX", 1);  // the game's naming: FX 1 = muted
         audio.RefreshAudioOptions();
         Assert.Null(audio.Play(clip));

@@ -53,17 +53,19 @@ public class WorldTests
     public void DartFliesItsWayExplodesOnAHitAndIsRecycledOutOfView()
     {
         Engine.Reset();
-        DartController dart = null;
+        GameObject prefab = null;
         Engine.BuildScene(() =>
         {
             MainCamera();
-            GameObject obj = Sprite("Dart", new Vector3(3, 0, 0), "Dart");
-            obj.AddComponent<BoxCollider2D>();
-            obj.AddComponent<Animator>();
-            dart = obj.AddComponent<DartController>();
-            dart._shootSpeed = 6;
-            dart._direction = DartController.Direction.Left;
+            prefab = Sprite("Dart", Vector3.zero, "Dart");
+            prefab.AddComponent<BoxCollider2D>();
+            prefab.AddComponent<Animator>();
+            DartController shooter = prefab.AddComponent<DartController>();
+            shooter._shootSpeed = 6;
+            shooter._direction = DartController.Direction.Left;
+            Prefab(prefab);
         });
+        DartController dart = prefab.Spawn(new Vector3(3, 0, 0)).GetComponent<DartController>();
         Engine.Step(0.5f);
         Assert.InRange(dart.transform.position.x, -0.1f, 0.1f);
 
@@ -72,9 +74,16 @@ public class WorldTests
         Assert.InRange(dart.transform.position.x, -0.1f, 0.1f);
         Assert.False(dart.GetComponent<BoxCollider2D>().enabled);
         Assert.Contains("Explode", dart.GetComponent<Animator>().triggers);
+        dart.SendMessage("Explode");   // the explosion animation's end
+        Assert.False(dart.gameObject.activeSelf);
+
+        Assert.Same(dart.gameObject, prefab.Spawn(new Vector3(3, 0, 0)));   // the pool's dart flies again
+        Engine.Step(0.5f);
+        Assert.InRange(dart.transform.position.x, -0.1f, 0.1f);
+        Assert.True(dart.GetComponent<BoxCollider2D>().enabled);
         Camera.main.transform.position = new Vector3(0, 20, -10);   // the view moved on
         Engine.Frame();
-        Assert.True(dart == null);
+        Assert.False(dart.gameObject.activeSelf);
     }
 
     [Fact]

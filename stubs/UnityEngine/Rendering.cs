@@ -170,6 +170,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
         float vol = 1f;
+        public float pitch { get; set; } = 1f;
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         // playing from Play() until Stop()/Pause(), or until the clip's length has passed (unscaled) when not looping

@@ -104,8 +104,13 @@ namespace UnityEngine
         public static void Save() { }
     }
 
+    public enum RuntimePlatform { Android, IPhonePlayer }
+
     public static class Application
     {
+        // The game is built for Android and runs outside the editor
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static bool isEditor { get { return false; } }
         public static readonly List<string> levelRequests = new List<string>(); // host-side: every LoadLevel, name or index
         public static readonly List<string> openedURLs = new List<string>(); // host-side: every OpenURL
         internal static bool pendingLoad;

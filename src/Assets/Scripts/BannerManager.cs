@@ -114,6 +114,7 @@ public class BannerManager : MonoBehaviour {
         GameEvents.instance.AdEvent -= SpawnVideo;
         GameEvents.instance.HighScoreEvent -= SpawnNewRecord;
         GameEvents.instance.FreeBalloon -= SpawnFreeCharacter;
+        GameEvents.instance.TryEvent -= SpawnTryMe;
     }
 
 

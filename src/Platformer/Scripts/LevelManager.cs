@@ -241,6 +241,7 @@ public class LevelManager : MonoBehaviour {
     public void RemoveLevel(GameObject Level)
     {
         Level.SetActive(false);
+        instance.SpawnedLevels.Remove(Level);
         SpawnLevel(instance.Level);
         instance.Level++;
     }

@@ -12,9 +12,10 @@ public class DartController : MonoBehaviour
     public LayerMask filter;
 
 	// Use this for initialization
-	void Start ()
+	void OnEnable ()
 	{
         explode = false;
+        GetComponent<BoxCollider2D>().enabled = true;
         animator = GetComponent<Animator>();
 	}
 	

@@ -77,6 +77,7 @@ public class AudioManager : MonoBehaviour {
         if (ToRecycle != null)
         {
             ToRecycle.Stop();
+            ToRecycle.pitch = 1f;
 
             Sources.Enqueue(ToRecycle);
         }
@@ -216,6 +217,7 @@ public class AudioManager : MonoBehaviour {
             source.clip = clip;
             source.loop = Looped;
             source.volume = Random.RandomRange(MinVolume, MaxVolume);
+            source.pitch = Random.RandomRange(MinPitch, MaxPitch);
 
             source.Play();
             if (caller != null)

@@ -19,11 +19,13 @@ public class PlatformHide : MonoBehaviour
 		switch (_showOnPlatform)
 		{
 			case Platform.iOS:
+				gameObject.SetActive(Application.platform == RuntimePlatform.IPhonePlayer);
 				break;
 			case Platform.Android:
-				gameObject.SetActive(true);
+				gameObject.SetActive(Application.platform == RuntimePlatform.Android);
 				break;
 			case Platform.Editor:
+				gameObject.SetActive(Application.isEditor);
 				break;
 			default:
 				gameObject.SetActive(false);
