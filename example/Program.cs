@@ -1,4 +1,4 @@
-// The start: plays Unity's part for a round of the Game scene as a new player would, then a restart and a second
+// Entry point: plays Unity's part for a round of the Game scene as a new player would, then a restart and a second
 // round in the reloaded scene, and prints what the game computed on the way.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Menu-side jobs: pause and settings, banners and events, gifty timer, reward video, sound, big face, home, menu buttons, analytics, small parts.
+// Menu side: pause and settings, banners and events, gifty timer, reward video, sound, big face, home, menu buttons, analytics, small parts.
 using System;
 using System.Linq;
 using Analytics;
@@ -21,7 +21,7 @@ public class MenuTests
 
     static void AssertNear(DateTime expected, DateTime actual) { Assert.InRange((actual - expected).TotalSeconds, -5, 5); }
 
-    // ---- 7 Pause and settings ----
+    // ---- Pause and settings ----
 
     [Fact]
     public void PauseStopsTimeAndUnpausesAfterARealTimeCountdown()
@@ -70,7 +70,7 @@ public class MenuTests
         Assert.True(AudioManager.instance.MusicSource.isPlaying && AudioManager.instance.MusicSource.volume > 0f);
     }
 
-    // ---- 11 Banners and events ----
+    // ---- Banners and events ----
 
     [Fact]
     public void FirstGameOverOffersTheFreeBalloonAndTheBannersButtonsDoTheirWork()
@@ -160,7 +160,7 @@ public class MenuTests
         Assert.Empty(Engine.errors);
     }
 
-    // ---- 12 Gifty timer and notifications ----
+    // ---- Gifty timer and notifications ----
 
     [Fact]
     public void FirstGiftyPanelAtTheThirdGameGivesGiftyAndSetsTheNextTime()
@@ -190,7 +190,6 @@ public class MenuTests
         Assert.InRange(note.delay, 3740 * 1000L, 3751 * 1000L);  // to the gifty time
     }
 
-    // By times played: the first 6 h, then 5, 10, 15, 30 min, 1 h, 1 h, then 6 h on.
     [Fact]
     public void TheNotificationQuestionPutAsideByARoundIsAskedAgainInTheNextScene()
     {
@@ -202,6 +201,7 @@ public class MenuTests
         Assert.True(scene.Events.AskNotificationsWindow.gameObject.activeSelf);
     }
 
+    // By times played: the first 6 h, then 5, 10, 15, 30 min, 1 h, 1 h, then 6 h on.
     [Fact]
     public void GiftyScheduleByTimesPlayed()
     {
@@ -213,7 +213,7 @@ public class MenuTests
         }
     }
 
-    // ---- 13 Reward video ----
+    // ---- Reward video ----
 
     [Fact]
     public void WatchingTheOfferedVideoAddsCoinsWithTheThanksPanel()
@@ -242,7 +242,7 @@ public class MenuTests
         Assert.Empty(Engine.errors);
     }
 
-    // ---- 15 Sound and music ----
+    // ---- Sound and music ----
 
     [Fact]
     public void SoundsComeFromAPoolWhileTheFxPrefAllows()
@@ -313,7 +313,7 @@ public class MenuTests
         Assert.Equal("MenuMusic", music.clip.name);
     }
 
-    // ---- 16 Big face display ----
+    // ---- Big face display ----
 
     [Fact]
     public void BigFaceCommandShowsTheFaceBeforeTheNextRound()
@@ -332,7 +332,7 @@ public class MenuTests
         Assert.Empty(Engine.errors);
     }
 
-    // ---- 18 Home screen ----
+    // ---- Home screen ----
 
     [Fact]
     public void HomeSplashGivesWayToTheHomePanelThenPlayLoadsTheGame()
@@ -356,7 +356,7 @@ public class MenuTests
         Assert.Equal(new[] { "GameScene" }, Application.levelRequests);
     }
 
-    // ---- 19 Menu buttons ----
+    // ---- Menu buttons ----
 
     [Fact]
     public void MenuButtonsExpandMuteAddCoinsChooseOpenPagesAndDeletePrefs()
@@ -401,7 +401,7 @@ public class MenuTests
         Assert.True(PlayerPrefs.GetInt("MUSIC") == 0 && AudioManager.instance.MusicSource.isPlaying);
     }
 
-    // ---- 21 Analytics ----
+    // ---- Analytics ----
 
     [Fact]
     public void ARoundsEventsReachFlurry()
@@ -419,7 +419,7 @@ public class MenuTests
         Assert.Equal(scene.Game.score.ToString(), Flurry.Events.First(e => e.Key == "Score").Value["Local Score"]);
     }
 
-    // ---- 23 Small parts ----
+    // ---- Canvas, platform objects, scene buttons, destroy, commands, input debug ----
 
     [Theory]
     [InlineData(720, 1280, 15.8f)]
@@ -440,7 +440,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void SmallPartsPlatformHideLoadSceneDestroyDataHolderInputDebug()
+    public void PlatformHideLoadSceneDestroyDataHolderAndInputDebug()
     {
         Engine.Reset();
         PlatformHide android = null, ios = null;

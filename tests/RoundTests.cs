@@ -13,7 +13,7 @@ public class RoundTests
         scene.Run(0.05f);
     }
 
-    // The kind (first letter of the prefab's name: Easy, Normal, Hard, Insane) of each chunk spawned, in order.
+    // The kind (first letter of the prefab's name: Easy, Normal, Hard, Insane, Gifty) of each chunk spawned, in order.
     static string ChunkProgression(GameScene scene, int chunks)
     {
         for (int i = 0; scene.Levels._levelParent.transform.childCount < chunks; i++)

@@ -1,4 +1,4 @@
-// Store side: character selection (9), buying (10), Google Play (14), share (17), the one-time achievement and billing rules.
+// Store side: character selection, buying, Google Play, share, the one-time achievement and billing rules.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -37,9 +37,9 @@ public class StoreTests
             play.PurchaseIdsPairs = heroes.Select(h => new IdDataPair { ID = h._name, GameData = "sku_" + h._name.ToLower() }).ToArray();
 
             Transform ui = Obj("Canvas").transform;
-            System.Func<string, GameObject> O = n => Obj(n, ui);
+            System.Func<string, GameObject> On = n => Obj(n, ui);
             System.Func<string, GameObject> Off = n => Obj(n, ui, false);
-            O("Settings").AddComponent<SettingsManager>()._restorePanel = Off("RestorePanel");
+            On("Settings").AddComponent<SettingsManager>()._restorePanel = Off("RestorePanel");
             sel = Obj("CharacterSelection").AddComponent<CharacterSelectionController>();
             sel.players = heroes;
             sel.player = Ui<Image>("Face", ui).gameObject;
@@ -48,13 +48,13 @@ public class StoreTests
             sel.bttPurchase = Ui<Button>("Buy", ui).gameObject;
             sel._blackBFD = Ui<Animator>("BlackBFD", ui).gameObject;
             sel._sunBFD = Ui<Animator>("SunBFD", ui).gameObject;
-            sel.bttPurchaseCoin = O("BuyCoins"); sel.freeCoins = O("FreeCoins"); sel.bttSelect = O("Select");
-            sel.bttShare = O("Share"); sel._buyMePlz = O("BuyMePlz"); sel._BonusCoinsSprite = O("BonusCoins");
-            sel._doubleCoins = O("DoubleCoins"); sel._goldenGifty = O("GoldenGifty"); sel._awesomeBFD = O("Awesome");
-            sel._gridPanel = O("GridPanel"); sel._listPanel = O("ListPanel"); sel._grid = O("Grid"); sel._indicators = O("Dots");
-            sel._selector = O("Selector"); sel._selectorGold = O("SelectorGold");
+            sel.bttPurchaseCoin = On("BuyCoins"); sel.freeCoins = On("FreeCoins"); sel.bttSelect = On("Select");
+            sel.bttShare = On("Share"); sel._buyMePlz = On("BuyMePlz"); sel._BonusCoinsSprite = On("BonusCoins");
+            sel._doubleCoins = On("DoubleCoins"); sel._goldenGifty = On("GoldenGifty"); sel._awesomeBFD = On("Awesome");
+            sel._gridPanel = On("GridPanel"); sel._listPanel = On("ListPanel"); sel._grid = On("Grid"); sel._indicators = On("Dots");
+            sel._selector = On("Selector"); sel._selectorGold = On("SelectorGold");
             sel._BuyingPanel = Off("BuyingPanel"); sel.PauseShare = Off("PauseShare");
-            sel.ObjectsToHide = new[] { O("Buttons") };
+            sel.ObjectsToHide = new[] { On("Buttons") };
             sel.ObjectsToShow = new[] { Off("Logo") };
             sel._BFDfx = Clip("BFD");
             for (int i = 0; i < 20; i++)

@@ -1,4 +1,4 @@
-// World objects (job 20): platforms, darts, scrollers, birds, parallax and edges, camera shake, side colliders, state behaviours.
+// World objects: platforms, darts, scrollers, birds, parallax and edges, camera shake, side colliders, state behaviours.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
