@@ -380,10 +380,10 @@ public class GameManager: MonoBehaviour {
 		yield return null;
 		while(DataHolder.instance == null) {yield return null;}
 	
-		string Value = DataHolder.instance.GetCommand("CMD_BFD");
+		string bfdPlayer = DataHolder.instance.GetCommand("CMD_BFD");
 		string videoCoinsV = DataHolder.instance.GetCommand("CMD_VIDEOCOINS");
 
-		if(Value != null)
+		if(bfdPlayer != null)
 		{
 			hasBFD = true;
 			SpriteRenderer[] wallsprites= _walls.GetComponentsInChildren<SpriteRenderer>();
@@ -395,7 +395,7 @@ public class GameManager: MonoBehaviour {
 			_delay = 0.8f;
 			if(BFDEvent != null)
 			{
-				BFDEvent(Value);
+				BFDEvent(bfdPlayer);
 			}
 			while (hasBFD)
 			{
@@ -474,10 +474,8 @@ public class GameManager: MonoBehaviour {
 		PlayerPrefs.DeleteAll();
 	}
 
-	string CleanTimeValue(int Time) {
-		string Result = (Time>9) ? Time.ToString() : "0" + Time.ToString();
-
-		return Result;
+	string CleanTimeValue(int value) {
+		return (value>9) ? value.ToString() : "0" + value.ToString();
 	}
 		
 	public void SetCoinPop(bool iState) {
@@ -760,20 +758,18 @@ public class GameManager: MonoBehaviour {
 		} 
 		if (randomCharacter || selectedPlayer.ToUpper().Contains("RANDOM"))
 		{
-			int rndm;
-			bool rndmbool0 = true;
-			bool rndmbool1 = false;
+			int randomIndex;
+			bool isLocked;
+			bool isGiftyCharacter;
 			do
 			{
-				rndm = UnityEngine.Random.Range(0, players.Length);
-				rndmbool0 = true;
-				rndmbool1 = false;
-				rndmbool0 = (PlayerPrefs.GetInt(players[rndm].name.ToUpper()) != 1);
-				rndmbool1 = players[rndm].name.ToUpper().Contains("GIFTY");
-			} while (rndmbool0 || rndmbool1);
-			player = Instantiate<GameObject>(players[rndm]);
+				randomIndex = UnityEngine.Random.Range(0, players.Length);
+				isLocked = (PlayerPrefs.GetInt(players[randomIndex].name.ToUpper()) != 1);
+				isGiftyCharacter = players[randomIndex].name.ToUpper().Contains("GIFTY");
+			} while (isLocked || isGiftyCharacter);
+			player = Instantiate<GameObject>(players[randomIndex]);
 
-			selectedPlayer = players[rndm].name;
+			selectedPlayer = players[randomIndex].name;
 
 		} else {
 				player = Instantiate<GameObject>(Array.Find(players, item => item.name == selectedPlayer));
@@ -1489,7 +1485,7 @@ public class GameManager: MonoBehaviour {
 				if(SKYPARSTORE.mRenderer.isVisible)
 				{
 					SKYBG2 = SKYPARSTORE;
-					int precission = 0;
+					int steps = 0;
 					while(SKYBG2.GetInstanceID() != SKYBG1.ChainObject.GetInstanceID())
 					{
 						SKYPARSTORE = SKYBG2.ChainObject.GetComponent<BGParallax>();
@@ -1500,8 +1496,8 @@ public class GameManager: MonoBehaviour {
 							SKYBG1 = SKYPARSTORE;
 							break;
 						}
-						if(precission>4){break;}
-						precission++;
+						if(steps>4){break;}
+						steps++;
 					}
 				}else{
 					SKYBG1 = SKYPARSTORE;
@@ -1541,12 +1537,12 @@ public class GameManager: MonoBehaviour {
 		
 		while (true) {
 			
-			int tmpRndm = UnityEngine.Random.Range(0, BGS.Count);
-			while (BGS[tmpRndm].activeInHierarchy) {
-				tmpRndm = UnityEngine.Random.Range(0, BGS.Count);
+			int bgIndex = UnityEngine.Random.Range(0, BGS.Count);
+			while (BGS[bgIndex].activeInHierarchy) {
+				bgIndex = UnityEngine.Random.Range(0, BGS.Count);
 				yield return new WaitForFixedUpdate();
 			}
-			SpawnBg(tmpRndm);
+			SpawnBg(bgIndex);
 			if(isTutorial) {
 				yield return new WaitForSeconds(pTimer + 20f);
 			} else {
@@ -1554,10 +1550,10 @@ public class GameManager: MonoBehaviour {
 			}
 		}
 	}
-	public void SpawnBg(int tmpRndm) {
+	public void SpawnBg(int bgIndex) {
 		
-		lastBgID = tmpRndm;
-		GameObject BG = BGS[tmpRndm];
+		lastBgID = bgIndex;
+		GameObject BG = BGS[bgIndex];
 		BG.transform.position = new Vector3(0, Camera.main.transform.position.y + 35, 0);
 		BG.SetActive(true);
 	}
@@ -1686,7 +1682,7 @@ public class GameManager: MonoBehaviour {
 		
 		if (coins >= 1000)
 		{
-			coinsText.text = "C" + ((int)(coins / 1000)).ToString() + "." + ((coins / 100) % 10).ToString() + "K";
+			coinsText.text = "C" + (coins / 1000).ToString() + "." + ((coins / 100) % 10).ToString() + "K";
 		}
 		
 		//Save

@@ -24,19 +24,19 @@ public class OnTriggerRunAnimation : MonoBehaviour
 
   private void AddForce()
 	{
-		ConstantForce2D component = base.gameObject.GetComponent<ConstantForce2D>();
-		Vector2 vector = Vector2.zero;
-		if (component != null)
+		ConstantForce2D constantForce = gameObject.GetComponent<ConstantForce2D>();
+		Vector2 force = Vector2.zero;
+		if (constantForce != null)
 		{
-			if (base.transform.localScale.x > 0f)
+			if (transform.localScale.x > 0f)
 			{
-				vector = new Vector2(Random.Range(-base.transform.localScale.x, 0f), 1f) * 5f;
+				force = new Vector2(Random.Range(-transform.localScale.x, 0f), 1f) * 5f;
 			}
 			else
 			{
-				vector = new Vector2(Random.Range(0f, -base.transform.localScale.x), 1f) * 5f;
+				force = new Vector2(Random.Range(0f, -transform.localScale.x), 1f) * 5f;
 			}
-			component.force = vector;
+			constantForce.force = force;
 		}
 	}
 

@@ -717,9 +717,8 @@ public class GameEvents : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("GiftyHour"))
         {
-            DateTime aux = new DateTime(PlayerPrefs.GetInt("GiftyYear"), PlayerPrefs.GetInt("GiftyMonth"), PlayerPrefs.GetInt("GiftyDay"), PlayerPrefs.GetInt("GiftyHour"),
+            return new DateTime(PlayerPrefs.GetInt("GiftyYear"), PlayerPrefs.GetInt("GiftyMonth"), PlayerPrefs.GetInt("GiftyDay"), PlayerPrefs.GetInt("GiftyHour"),
                 PlayerPrefs.GetInt("GiftyMinute"),PlayerPrefs.GetInt("GiftySeconds"));
-            return aux;
         }
         return DateTime.MinValue;
 
@@ -740,9 +739,9 @@ public class GameEvents : MonoBehaviour
 
         if (PlayerPrefs.HasKey("GiftyDay"))
         {
-            DateTime aux = GetGiftyDate();
+            DateTime giftyDate = GetGiftyDate();
 
-            if (aux <= UnbiasedTime.Instance.Now())
+            if (giftyDate <= UnbiasedTime.Instance.Now())
             {
                 if (GityEvent != null && !isGiftyAvailable)
                 {
@@ -755,8 +754,8 @@ public class GameEvents : MonoBehaviour
             else
             {
                 
-                TimeSpan aux2 = (aux - DateTime.Now);
-                double Hours = aux2.TotalHours;
+                TimeSpan timeLeft = (giftyDate - DateTime.Now);
+                double Hours = timeLeft.TotalHours;
 
                 Debug.Log(Hours);
 
@@ -842,7 +841,7 @@ public class GameEvents : MonoBehaviour
 
     public void SetFutureNotifications()
     {
-        int X = 0;
+        int messageIndex = 0;
         if (PlayerPrefs.GetInt("GameCount") > 3 && PlayerPrefs.HasKey("GiftyDay") && GetGiftyDate() != DateTime.MinValue)
         {
             if (ConvertDateToSeconds(GetGiftyDate()) > 1)
@@ -850,7 +849,7 @@ public class GameEvents : MonoBehaviour
                 Area730.Notifications.AndroidNotifications.clearAll();
                 Area730.Notifications.AndroidNotifications.cancelNotification(1);
                 Debug.Log("Gifty Notification set at: " + ConvertDateToSeconds(GetGiftyDate()));
-                Area730.Notifications.NotificationBuilder builder = new Area730.Notifications.NotificationBuilder(1, "#TheBalloons", GiftyTimes[X].Message);
+                Area730.Notifications.NotificationBuilder builder = new Area730.Notifications.NotificationBuilder(1, "#TheBalloons", GiftyTimes[messageIndex].Message);
                 builder.setAlertOnlyOnce(true);
                 builder.setDelay(ConvertDateToSeconds(GetGiftyDate()) * 1000);
                 builder.setRepeating(true);
@@ -863,7 +862,7 @@ public class GameEvents : MonoBehaviour
                 Area730.Notifications.AndroidNotifications.clearAll();
                 Area730.Notifications.AndroidNotifications.cancelNotification(1);
                 Debug.Log("Gifty Notification set at: " + ConvertDateToSeconds(GetGiftyDate()));
-                Area730.Notifications.NotificationBuilder builder = new Area730.Notifications.NotificationBuilder(1, "#TheBalloons", GiftyTimes[X].Message);
+                Area730.Notifications.NotificationBuilder builder = new Area730.Notifications.NotificationBuilder(1, "#TheBalloons", GiftyTimes[messageIndex].Message);
                 builder.setAlertOnlyOnce(true);
                 builder.setDelay(6 * 3600 * 1000);
                 builder.setRepeating(true);

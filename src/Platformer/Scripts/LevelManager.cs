@@ -238,10 +238,10 @@ public class LevelManager : MonoBehaviour {
 
 
 
-    public void RemoveLevel(GameObject Level)
+    public void RemoveLevel(GameObject chunk)
     {
-        Level.SetActive(false);
-        instance.SpawnedLevels.Remove(Level);
+        chunk.SetActive(false);
+        instance.SpawnedLevels.Remove(chunk);
         SpawnLevel(instance.Level);
         instance.Level++;
     }
@@ -402,7 +402,7 @@ public class LevelManager : MonoBehaviour {
         {
             _chunkType = eChunkType.Insane;
         }
-        else if (_chunkType == 0)
+        else if (_chunkType == eChunkType.Easy)
         {
             _chunkType = eChunkType.Hard;
         }
@@ -510,7 +510,7 @@ public class LevelManager : MonoBehaviour {
 
             if (offset == 1 || offset%10 == 0)
             {
-                if(_chunkType == 0)
+                if(_chunkType == eChunkType.Easy)
                 {
                     _chunkType = eChunkType.Hard;
                     SetCurrentChunks();
@@ -598,7 +598,7 @@ public class LevelManager : MonoBehaviour {
 
             if (offset == 1 || offset % 10 == 0)
             {
-                if (_chunkType == 0)
+                if (_chunkType == eChunkType.Easy)
                 {
                     _chunkType = eChunkType.Hard;
                     SetCurrentChunks();

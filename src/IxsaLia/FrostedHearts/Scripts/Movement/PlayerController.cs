@@ -539,13 +539,13 @@ public class PlayerController : MonoBehaviour
 
     public void ContinueFromThisPoint()
     {
-        var duration3s = 3f;
+        var invincibleDuration = 3f;
         //Temporal invincibility        
         GetComponent<Rigidbody2D>().gravityScale = 1f;
         _water.SetActive(false);
         inWaterfall = false;
-        StartCoroutine(Invincible(duration3s));
-        StartCoroutine(BlinkAlpha(duration3s, .1f));
+        StartCoroutine(Invincible(invincibleDuration));
+        StartCoroutine(BlinkAlpha(invincibleDuration, .1f));
     }
 
     IEnumerator BlinkAlpha(float duration, float speed)
@@ -576,25 +576,25 @@ public class PlayerController : MonoBehaviour
         int _coins = PlayerPrefs.GetInt("Coins");
         int _minCoinsToContinue = GameManager.instance._coinsToContinue;
 
-        bool _scoreToLow = false;
+        bool _scoreHighEnough = false;
         int _currentScore = GameManager.instance.score;
 
         if (GameManager.instance.EasyMode)
         {
             if (_currentScore >= 50)
             {
-                _scoreToLow = true;
+                _scoreHighEnough = true;
             }
         }
         else
         {
             if (_currentScore >= 30)
             {
-                _scoreToLow = true;
+                _scoreHighEnough = true;
             }
         }
 
-        if (!_firstDead && _coins >= _minCoinsToContinue && !_invincible && _scoreToLow)
+        if (!_firstDead && _coins >= _minCoinsToContinue && !_invincible && _scoreHighEnough)
         {
             //show option to continue spending gold
             GameManager.instance.ShowContinuePanel();
@@ -606,7 +606,7 @@ public class PlayerController : MonoBehaviour
             //Chick for not do it more then one time and get an error since it gets destroyed
             if (!die && !_invincible)
             {
-                (_string.GetComponent<SpriteRenderer>() as Renderer).sortingLayerName = "Player";
+                _string.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
 
                 audioClipPlaying = false;
 
@@ -723,21 +723,21 @@ public class PlayerController : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        BoxCollider2D[] _allColliders = GetComponents<BoxCollider2D>();
-        CircleCollider2D[] _cirlceColliders = GetComponents<CircleCollider2D>();
+        BoxCollider2D[] _boxColliders = GetComponents<BoxCollider2D>();
+        CircleCollider2D[] _circleColliders = GetComponents<CircleCollider2D>();
         Gizmos.color = Color.yellow;
 
         Gizmos.color = Color.green;
-        if (_allColliders.Length > 0)
+        if (_boxColliders.Length > 0)
         {
-            foreach (var _col in _allColliders)
+            foreach (var _col in _boxColliders)
             {
                 Gizmos.DrawWireCube(_col.bounds.center, _col.bounds.size);
             }
         }
-        if (_cirlceColliders.Length > 0)
+        if (_circleColliders.Length > 0)
         {
-            foreach (var _col in _cirlceColliders)
+            foreach (var _col in _circleColliders)
             {
                 var _greatestScale = Math.Max(gameObject.transform.localScale.x, Math.Max(gameObject.transform.localScale.y, gameObject.transform.localScale.z));
                 Gizmos.DrawWireSphere(_col.bounds.center, _col.radius * _greatestScale);
