@@ -53,8 +53,7 @@ public class CameraFX : MonoBehaviour
         originalCameraPosition = transform.position;
         float TimeToEnd = Time.timeSinceLevelLoad + ShakeDuration;
 
-        Vector3 TargetPosition = Vector3.zero;
-        TargetPosition = new Vector3(originalCameraPosition.x + OffSet.x, originalCameraPosition.y + OffSet.y, originalCameraPosition.z);
+        Vector3 TargetPosition = new Vector3(originalCameraPosition.x + OffSet.x, originalCameraPosition.y + OffSet.y, originalCameraPosition.z);
 
         float t = 0;
 

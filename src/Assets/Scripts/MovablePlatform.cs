@@ -118,7 +118,7 @@ public class MovablePlatform : MonoBehaviour
 			if (this.ChangeDirectionRoutine == null)
 			{
 				this.ChangeDirectionRoutine = this.ChangeDirection();
-				base.StartCoroutine(this.ChangeDirectionRoutine);
+				StartCoroutine(this.ChangeDirectionRoutine);
 			}
 		}
 		else

@@ -163,9 +163,7 @@ public class CharacterSelectionController : MonoBehaviour
         Sprite currentCharacter = null;
 
         // Get regular firts index of page
-        int initialIndex = 0;
-
-        initialIndex = 20 * _gridPage;
+        int initialIndex = 20 * _gridPage;
 
         // Get the selector controller if the index exist in the page
         int indexGrid = currentIndex - initialIndex;
