@@ -104,9 +104,13 @@ public class MenuTests
     {
         GameScene scene = Play.Menu(() => PlayerPrefs.SetInt("TutorialDisabled", 1));
         GameEvents events = scene.Events;
+        RectTransform slot = scene.Banners._ghostBannerMG1.GetComponent<RectTransform>();
+        slot.anchorMin = new Vector2(0.1f, 0.6f); slot.anchorMax = new Vector2(0.9f, 0.8f); slot.sizeDelta = new Vector2(20, 10);
         events.GityEvent(); events.GityEvent(); events.RateEvent(); events.LotteryEvent();
         scene.Run(0.1f);
         Assert.Equal(new[] { "BannerGifty(Clone)", "BannerSmallRateUs(Clone)" }, Names(scene.Banners._parentMG));
+        RectTransform first = scene.Banners._parentMG.transform.GetChild(0).GetComponent<RectTransform>();
+        Assert.True(first.anchorMin == slot.anchorMin && first.anchorMax == slot.anchorMax && first.sizeDelta == slot.sizeDelta);
 
         scene.DragOverRope();
         scene.Run(0.3f);
@@ -188,6 +192,13 @@ public class MenuTests
         Notification note = Assert.Single(AndroidNotifications.Scheduled);
         Assert.True(note.body == "Gifty is waiting for you!" && PlayerPrefs.GetInt("CanNotify") == 1);
         Assert.InRange(note.delay, 3740 * 1000L, 3751 * 1000L);  // to the gifty time
+
+        GiftyAt(DateTime.Now.AddHours(-1));   // already past: the 6 h default
+        scene.Events.SetFutureNotifications();
+        Assert.Equal(6 * 3600 * 1000L, Assert.Single(AndroidNotifications.Scheduled).delay);
+        GiftyAt(DateTime.Now.AddDays(1).AddSeconds(30));   // whole days count
+        scene.Events.SetFutureNotifications();
+        Assert.InRange(Assert.Single(AndroidNotifications.Scheduled).delay, 86420 * 1000L, 86431 * 1000L);
     }
 
     [Fact]
@@ -268,8 +279,11 @@ public class MenuTests
         scene.Run(0.1f);
         Assert.False(loop.isPlaying);  // back to the pool with its caller gone
 
+        audio._audioMixer = new UnityEngine.Audio.AudioMixerGroup();
         AudioSource pitched = audio.Play(clip, 1f, 1f, 1.2f, 1.3f);
         Assert.InRange(pitched.pitch, 1.2f, 1.3f);
+        Assert.Same(audio._audioMixer, pitched.outputAudioMixerGroup);
+        Assert.Same(audio._audioMixer, audio.Play(clip, 0.5f, 1f).outputAudioMixerGroup);
         scene.Run(0.2f);
         Assert.Equal(1f, pitched.pitch);  // back in the pool at the normal pitch
 
@@ -329,6 +343,12 @@ public class MenuTests
         Assert.Equal("002Blue", bfd._bfdCharacter.GetComponent<Image>().sprite.name);
         scene.Run(2.5f);
         Assert.False(scene.Game.hasBFD || bfd._bfdCharacter.activeSelf || bfd._bfdDark.activeSelf);  // GameManager.EndBFD
+
+        bfd.StartBFD("998Gifty");
+        scene.Run(3.5f);
+        bfd.StartBFD("002Blue");   // a normal show after a gifty one
+        scene.Run(1f);
+        Assert.True(bfd._bfdAwesome.activeSelf && !bfd._bfdGifty.activeSelf);
         Assert.Empty(Engine.errors);
     }
 

@@ -58,6 +58,7 @@ public class RoundTests
         scene.Run(0.5f);
         Assert.Equal(GameState.Game, scene.Game._gameState);
         Assert.Equal(1f, GameScene.Player.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.Equal(280f, GameScene.Player.jumpForceY);   // the prefab's, back after the tutorial's quarter
         Assert.True(scene.Game.TutorialMessage.activeSelf);
         Assert.True(scene.Camera.transform.position.y > cameraY + 0.5f);
         Assert.Empty(Engine.errors);
@@ -112,12 +113,19 @@ public class RoundTests
         Input.PressKey("right");
         scene.Run(1 / 60f);
         Assert.True(body.velocity.x > before.x + 0.5f && !GameScene.Player.facingLeft);
+        Input.PressKey("space");
+        scene.Run(1 / 60f);
+        Assert.False(GameScene.Player.die);
     }
 
     [Fact]
     public void ChunksStack27ApartAboveTheScreenAndReachingOneBringsTheNext()
     {
-        GameScene scene = Play.Round();
+        GameScene scene = Play.Menu(() => PlayerPrefs.SetInt("TutorialDisabled", 1));
+        GameScene.Obj("LevelManager2").AddComponent<LevelManager>();   // a second one gives way
+        scene.Run(0.1f);
+        scene.DragOverRope();
+        scene.Run(0.3f);
         float[] ys = scene.Levels._levelParent.transform.Cast<Transform>().Select(t => t.position.y).ToArray();
         Assert.Equal(3, ys.Length);
         Assert.True(ys[0] > UIManager.Instance.topBorder);
@@ -181,6 +189,10 @@ public class RoundTests
         Assert.Equal(8, PlayerPrefs.GetInt("Coins"));
         scene.Run(0.02f);
         Assert.True(coin == null);   // gone from the chunk
+
+        CoinManager.gameManager = null;   // recycled before its Start found the manager
+        CollectCoin(scene);
+        Assert.Equal(9, scene.Game.coins);
         Assert.Empty(Engine.errors);
     }
 
@@ -339,6 +351,21 @@ public class RoundTests
         scene.Run(1f);
         scene = Play.NextScene(scene);
         Assert.False(scene.Game.HardModePopUp.activeSelf);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void TheHardModeOfferWaitsForGameEventsToStart()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetInt("HARD_MODE_POP", 0);
+        GameEvents.instance = null;
+        GameScene scene = GameScene.Build();
+        scene.Events.gameObject.SetActive(false);   // starts after the character manager
+        scene.Run(0.3f);
+        scene.Events.gameObject.SetActive(true);
+        scene.Run(0.4f);
+        Assert.True(scene.Game.HardModePopUp.activeSelf);
         Assert.Empty(Engine.errors);
     }
 

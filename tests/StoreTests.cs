@@ -11,7 +11,7 @@ public class StoreTests
     const string EasyBoard = "com.zalmevel.balloons.easyleaderboard";
 
     // The selection scene, wired as its scene file would: 25 Android heroes (5 and 6 free, 24 gold), a grid of 20.
-    static CharacterSelectionController Selection()
+    static CharacterSelectionController Selection(int count = 25)
     {
         CharacterSelectionController sel = null;
         Engine.BuildScene(() =>
@@ -27,7 +27,7 @@ public class StoreTests
             foreach (eAchievements achiev in System.Enum.GetValues(typeof(eAchievements)))
                 play.AchievID.Add("achiev_" + achiev);
             List<Hero> heroes = new List<Hero>();
-            for (int i = 0; i < 25; i++)
+            for (int i = 0; i < count; i++)
             {
                 string name = i.ToString("000") + (i == 0 ? "Random" : i == 1 ? "Magenta" : i == 2 ? "Blue" : "Hero" + (char)('A' + i));
                 heroes.Add(new Hero(name, i == 5 || i == 6, true, true, i == 24));
@@ -103,6 +103,19 @@ public class StoreTests
         sel.SelectCharacter();
         Assert.Equal("002Blue", PlayerPrefs.GetString("PLAYER"));
         Assert.Equal(new[] { "Game" }, Application.levelRequests);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void TwentyCharactersFillOneGridPage()
+    {
+        Engine.Reset();
+        CharacterSelectionController sel = Selection(20);
+        Engine.Step(0.1f);
+        sel.MoveNext();
+        Assert.Equal(0, sel._gridPage);
+        sel.MovePrev();
+        Assert.Equal(0, sel._gridPage);
         Assert.Empty(Engine.errors);
     }
 
@@ -221,6 +234,10 @@ public class StoreTests
         scene.Game.DisconnectGooglePlayAndHide();
         Assert.False(GooglePlayConnection.Instance.IsConnected);
         Assert.Contains("You have successfully logged out", AndroidToast.Shown);
+        play.ConnectToPlayServices();   // logged in again: each handler once
+        scene.Run(0.1f);
+        scene.Game.DisconnectGooglePlayAndHide();
+        Assert.Equal(2, AndroidToast.Shown.Count(t => t == "You have successfully logged out"));
         Assert.Empty(Engine.errors);
     }
 
@@ -240,6 +257,7 @@ public class StoreTests
         AndroidSocialGate.Share share = Assert.Single(AndroidSocialGate.Shared);
         Assert.True(scene.Game.score > 0);
         Assert.StartsWith("I got " + scene.Game.score + " points on #TheBalloons with Magenta!", share.message);
+        Assert.True(share.texture == null);   // the screenshot is released once handed on
         Assert.Empty(Engine.errors);
     }
 
@@ -252,7 +270,9 @@ public class StoreTests
         sel.ShareCharacter();
         Assert.False(sel.ObjectsToHide[0].activeSelf);   // hidden for the screenshot
         Engine.Step(0.4f);
-        Assert.Equal("Look it's MAGENTA! Get it here: www.game-site.example/install #TheBalloons", Assert.Single(AndroidSocialGate.Shared).message);
+        AndroidSocialGate.Share share = Assert.Single(AndroidSocialGate.Shared);
+        Assert.Equal("Look it's MAGENTA! Get it here: www.game-site.example/install #TheBalloons", share.message);
+        Assert.True(share.texture == null);   // the screenshot is released once handed on
         Assert.True(sel.ObjectsToHide[0].activeSelf && sel.PauseShare.activeSelf);
         Assert.Empty(Engine.errors);
     }

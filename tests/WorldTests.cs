@@ -47,6 +47,12 @@ public class WorldTests
         platform.SendMessage("OnTriggerEnter2D", Collider("Wall"));
         Assert.Equal(-2f, body.velocity.x);
         Assert.True(platform.LeftCollider.enabled && !platform.RightCollider.enabled);
+
+        platform.gameObject.SetActive(false);   // pooled within the quarter second before it may turn again
+        platform.gameObject.SetActive(true);
+        Assert.Equal(2f, body.velocity.x);   // starts to the right again
+        platform.SendMessage("OnTriggerEnter2D", Collider("Wall"));
+        Assert.Equal(-2f, body.velocity.x);
     }
 
     [Fact]
@@ -100,9 +106,22 @@ public class WorldTests
         scene.Run(0.3f);
         Assert.Equal(0f, first.localPosition.x);
 
+        GameObject rising = Obj("Rising");
+        Transform beside = Sprite("Cloud2", new Vector3(8, 0, 0)).transform;   // beside the view: not wrapped
+        beside.SetParent(rising.transform);
+        CustomScroll up = rising.AddComponent<CustomScroll>();
+        up._direction = CustomScroll.Direction.Up;
+        up._speed = 0.05f;
+        scene.Run(0.1f);
+
         scene.DragOverRope();
         scene.Run(0.3f);
         Assert.True(first.localPosition.x > 0.4f && second.localPosition.x > 3.4f);
+        Assert.True(beside.localPosition.y > 0.4f);
+
+        scroll.StartCoroutine(scroll.SlowStop());
+        scene.Run(0.5f);
+        Assert.InRange(scroll._speed, -0.002f, 0f);
     }
 
     [Fact]

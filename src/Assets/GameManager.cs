@@ -412,7 +412,7 @@ public class GameManager: MonoBehaviour {
 
 		StartCoroutine(TutorialNumerator);
 
-		while (GameEvents.instance == null && TryCharacterManager.instance == null) {yield return null;}
+		while (GameEvents.instance == null || TryCharacterManager.instance == null) {yield return null;}
 		
 		string HardPopUp = DataHolder.instance.GetCommand("HARD_POP_SHOW");
 		
@@ -1002,7 +1002,7 @@ public class GameManager: MonoBehaviour {
 		}
 		TutorialMessage.SetActive(true);
 		RightLabel.gameObject.SetActive(false);
-		PlayerController.instance.jumpForceY += OriginalJumpForce;
+		PlayerController.instance.jumpForceY = OriginalJumpForce;
 		if(TutorialTapEvent != null){TutorialTapEvent();}
 		
 		TutorialRoutineEvent();

@@ -336,10 +336,12 @@ public class BannerManager : MonoBehaviour {
 
         GameObject tmp = Instantiate(obj);
         tmp.transform.SetParent(parent.transform, false);
-        tmp.transform.position = pos;
         RectTransform tmpRect = tmp.GetComponent<RectTransform>();
 
-        tmpRect = rect;
+        tmpRect.anchorMin = rect.anchorMin;
+        tmpRect.anchorMax = rect.anchorMax;
+        tmpRect.sizeDelta = rect.sizeDelta;
+        tmp.transform.position = pos;
     }
 
     IEnumerator HideBanner(GameObject obj, float wait) {

@@ -37,18 +37,19 @@ public class MovablePlatform : MonoBehaviour
     {
         mRigidBody.WakeUp();
         mRigidBody = GetComponent<Rigidbody2D>();
+        ChangeDirectionRoutine = null;
 
         if (Type == ePlatformType.X)
         {
             mDirection = eDirection.Right;
-            DirectionChanged += new PlatformEvent(LeftRightConduct);
+            DirectionChanged = new PlatformEvent(LeftRightConduct);
             LeftRightConduct();
         }
 
         else
         {
             mDirection = eDirection.Up;
-            DirectionChanged += new PlatformEvent(UpDownConduct);
+            DirectionChanged = new PlatformEvent(UpDownConduct);
             UpDownConduct();
         }
 

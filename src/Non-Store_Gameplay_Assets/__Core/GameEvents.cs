@@ -222,6 +222,7 @@ public class GameEvents : MonoBehaviour
         AchievementHandler.instance.CheckAchiev(eAchievements.YouAreNotAlone);
 
         AndroidSocialGate.StartShareIntent("#TheBalloons!", ShareMessage, tex, string.Empty);
+        Destroy(tex);
 
         if (SharePause != null)
         {
@@ -816,13 +817,14 @@ public class GameEvents : MonoBehaviour
         int TimeConverted = 0;
 
         System.DateTime TimeNow = UnbiasedTime.Instance.Now();
-        System.TimeSpan TS = TimeNow - date;        
+        System.TimeSpan TS = date - TimeNow;        
 
         TimeConverted += TS.Seconds;
         TimeConverted += TS.Minutes * 60;
         TimeConverted += TS.Hours * 60 * 60;
+        TimeConverted += TS.Days * 24 * 60 * 60;
 
-        return TimeConverted < 0? TimeConverted * -1 : TimeConverted;
+        return TimeConverted;
     }
 
     void HoldNotifications()

@@ -72,6 +72,7 @@ public class LevelManager : MonoBehaviour {
         else
         {
             Destroy(gameObject);
+            yield break;
         }
 
 

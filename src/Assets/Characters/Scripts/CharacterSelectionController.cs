@@ -334,7 +334,7 @@ public class CharacterSelectionController : MonoBehaviour
         // Modo grid
         if (_gridActive)
         {
-            if (_gridPage == players.Count / 20)
+            if (_gridPage == (players.Count - 1) / 20)
             {
                 _gridPage = 0;
             }
@@ -380,7 +380,7 @@ public class CharacterSelectionController : MonoBehaviour
         {
             if (_gridPage == 0)
             {
-                _gridPage = players.Count / 20;
+                _gridPage = (players.Count - 1) / 20;
             }
             else
             {
@@ -582,6 +582,7 @@ public class CharacterSelectionController : MonoBehaviour
 
         AnalyticsManager.instance.LogEvent("Share character selection", null);
         AndroidSocialGate.StartShareIntent("#TheBalloons!", ShareMessage, tex, string.Empty);
+        Destroy(tex);
 
         SetHideObjects(true);
         yield return new WaitForSeconds(5f);

@@ -16,11 +16,11 @@ public class CoinManager : MonoBehaviour {
 	}
 	
 	private void RecycleCoin () {
+		if (gameManager == null) {
+			gameManager = GameManager.instance;
+		}
 		if (gameManager != null)
 		{
-			if (gameManager == null) {
-				gameManager = GameManager.instance;
-			}
 			gameManager.AddInGameCoins(1);
 			gameObject.Recycle();
 		}

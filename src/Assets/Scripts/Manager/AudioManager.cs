@@ -183,6 +183,7 @@ public class AudioManager : MonoBehaviour {
         {
             source.clip = clip;
             source.loop = Looped;            
+            source.outputAudioMixerGroup = _audioMixer;
             source.volume = Random.RandomRange(MinVolume, MaxVolume);
             
             source.Play();
@@ -216,6 +217,7 @@ public class AudioManager : MonoBehaviour {
         {
             source.clip = clip;
             source.loop = Looped;
+            source.outputAudioMixerGroup = _audioMixer;
             source.volume = Random.RandomRange(MinVolume, MaxVolume);
             source.pitch = Random.RandomRange(MinPitch, MaxPitch);
 

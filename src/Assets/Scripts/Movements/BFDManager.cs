@@ -44,10 +44,7 @@ public class BFDManager : MonoBehaviour {
 
     public void StartBFD(string name)
     {
-        if(name.ToUpper().Contains( "GIFTY" ))
-        {
-            _isGifty = true;
-        }
+        _isGifty = name.ToUpper().Contains( "GIFTY" );
 
         Sprite s = Resources.Load<Sprite>("BigFaces/" + name);
 

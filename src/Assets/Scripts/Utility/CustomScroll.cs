@@ -34,8 +34,8 @@ public class CustomScroll : MonoBehaviour
         // Define boders
         _leftBorder = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, _dist)).x;
         _rightBorder = Camera.main.ViewportToWorldPoint(new Vector3(1, 0, _dist)).x;
-        _topBorder = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, _dist)).y;
-        _bottomBorder = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, _dist)).y;
+        _topBorder = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, _dist)).y;
+        _bottomBorder = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, _dist)).y;
 
         // Update original position to restart position
         UpdateOriginalPosition();
@@ -147,7 +147,7 @@ public class CustomScroll : MonoBehaviour
     public IEnumerator SlowStop()
     {
         _speed = _speed / 2;
-        while (_speed > 10000)
+        while (_speed > 0)
         {
             yield return new WaitForSeconds(0.01f);
             if (_speed > 0.1f)

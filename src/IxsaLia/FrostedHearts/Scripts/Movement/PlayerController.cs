@@ -110,10 +110,12 @@ public class PlayerController : MonoBehaviour
             PlayerMovement();
         }
 
+#if UNITY_EDITOR
         if (Input.GetKeyDown("space"))
         {
             Explode(Vector3.zero);
         }
+#endif
     }
 
 	private void PlayerMovement()
