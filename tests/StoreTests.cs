@@ -10,7 +10,7 @@ public class StoreTests
 {
     const string EasyBoard = "com.zalmevel.balloons.easyleaderboard";
 
-    // The selection scene, wired as its scene file would: 25 Android heroes (5 and 6 free, 24 gold), a grid of 20.
+    // The selection scene, wired as its scene file would: 25 Android heroes unless asked (5 and 6 free, 24 gold), a grid of 20.
     static CharacterSelectionController Selection(int count = 25)
     {
         CharacterSelectionController sel = null;
